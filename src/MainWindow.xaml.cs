@@ -1804,9 +1804,8 @@ namespace AccountsMatcher
                 {
                     try
                     {
-                        // For the bank single column, opposite follows the "outflow negative"
-                        // choice. The enterprise single column uses the negation, so both sources
-                        // end up on opposite-but-matching sign conventions.
+                        // opposite follows each side's own sign choice, so every outflow ends
+                        // positive on both sides.
                         TradeListBank.Add(GetTradeRecordFromBaseData(SBank[delp], txtIDBank.Text, txtColBank.Text, (bool)rdbNegativeInBank.IsChecked));
                     }
                     //捕获各种异常
@@ -1828,10 +1827,8 @@ namespace AccountsMatcher
                 {
                     try
                     {
-                        // In debit/credit mode, the bank passes the negated choice and the
-                        // enterprise passes it as is. This is the reverse of the single-column
-                        // pairing.
-                        TradeListBank.Add(GetTradeRecordFromBaseData(SBank[delp], txtIDBank.Text, txtColBank_mDr.Text, txtColBank_mCr.Text, !(bool)rdbNegativeInBank_m.IsChecked));
+                        // In debit/credit mode too, each side passes its own choice as it is.
+                        TradeListBank.Add(GetTradeRecordFromBaseData(SBank[delp], txtIDBank.Text, txtColBank_mDr.Text, txtColBank_mCr.Text, (bool)rdbNegativeInBank_m.IsChecked));
                     }
                     catch (Exception exc)
                     {
@@ -1856,7 +1853,7 @@ namespace AccountsMatcher
                 {
                     try
                     {
-                        TradeListEnterprise.Add(GetTradeRecordFromBaseData(SEnterPrise[delp], txtIDEnterprise.Text, txtColEnterprise.Text, !(bool)rdbNegativeInEnterprise.IsChecked));
+                        TradeListEnterprise.Add(GetTradeRecordFromBaseData(SEnterPrise[delp], txtIDEnterprise.Text, txtColEnterprise.Text, (bool)rdbNegativeInEnterprise.IsChecked));
                     }
                     //捕获各种异常
                     catch (Exception exc)
