@@ -263,10 +263,8 @@ namespace AccountsMatcher
             bindBank_txt_m.Mode = BindingMode.OneWay;
             bindBank_txt_m.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             bindBank_txt_m.Converter = new CVTXTClear();
-            // Both bank debit and credit boxes are bound to bindBank_txt, so they follow
-            // rdbDRSameColBank. bindBank_txt_m is not used.
-            txtColBank_mCr.SetBinding(TextBox.TextProperty, bindBank_txt);
-            txtColBank_mDr.SetBinding(TextBox.TextProperty, bindBank_txt);
+            txtColBank_mCr.SetBinding(TextBox.TextProperty, bindBank_txt_m);
+            txtColBank_mDr.SetBinding(TextBox.TextProperty, bindBank_txt_m);
 
             Binding bindEnterprise_txt = new Binding();
             bindEnterprise_txt.Source = rdbDRSameColEnterprise;
@@ -538,7 +536,7 @@ namespace AccountsMatcher
                             case ".xls":
                             case ".xlsx":
                                 //excel文件可用ole/dde功能
-                                if (ExcelApplication != null)
+                                if (ExcelApp != null)
                                 {
                                     try
                                     {
