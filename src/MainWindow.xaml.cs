@@ -1256,7 +1256,7 @@ namespace AccountsMatcher
                         // empty field in the middle is kept.
                         if (tbj_other.Last().Length == 0)
                         {
-                            tbj_other.Remove(tbj_other.Last());
+                            tbj_other.RemoveAt(tbj_other.Count - 1);
                         }
                         numl = Math.Max(numl, tbj_other.Count);
                         source.Add(GetBaseDataFromStringArray(tbj_other.ToArray()));
@@ -2011,10 +2011,10 @@ namespace AccountsMatcher
             }
             catch
             {
-                File.Move(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\钩对后的银行账单.txt", adfd.FullName + "\\钩对后的银行账单.txt");
-                File.Move(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\钩对后的企业账目.txt", adfd.FullName + "\\钩对后的企业账目.txt");
-                File.Move(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\银行已做账企业未做账.txt", adfd.FullName + "\\银行已做账企业未做账.txt");
-                File.Move(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\企业已做账银行未做账.txt", adfd.FullName + "\\企业已做账银行未做账.txt");
+                if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\钩对后的银行账单.txt")) { File.Move(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\钩对后的银行账单.txt", adfd.FullName + "\\钩对后的银行账单.txt"); }
+                if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\钩对后的企业账目.txt")) { File.Move(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\钩对后的企业账目.txt", adfd.FullName + "\\钩对后的企业账目.txt"); }
+                if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\银行已做账企业未做账.txt")) { File.Move(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\银行已做账企业未做账.txt", adfd.FullName + "\\银行已做账企业未做账.txt"); }
+                if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\企业已做账银行未做账.txt")) { File.Move(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\企业已做账银行未做账.txt", adfd.FullName + "\\企业已做账银行未做账.txt"); }
             }
             // Only the last path segment, the folder name, is shown.
             txtInformation.Text = string.Format("对账完毕，结果保存在桌面“{0}”文件夹内。\n钩对码相同的记录互相匹配；钩对码为零的记录是未达账项。\n钩对过程遵循“先出现，先匹配”原则，结果仅供参考。", adfd.FullName.Split(new string[] { "\\" }, StringSplitOptions.None).Last());
